@@ -104,7 +104,7 @@ namespace AppServer
             Registrar("AS_GetProviderNames");
             lock (g_registros)
             {
-                Registros("");
+                if (!g_registros.ContainsKey(g_empresa)) return "";
                 return string.Join(",", g_registros[g_empresa].Where(p => p.Value.Count > 0).Select(p => p.Key));
             }
         }

@@ -60,6 +60,9 @@ namespace KNmDnprcBD.Tests
             Assert.Equal(new object[] { "ana" }, pDataOUT);
             Assert.Equal(1, g_servidor.ProgramLogin(new object[] { "", "secreto" }, out pDataOUT, out pStError));
             Assert.Equal("Usuario vacío", pStError);
+            g_host.Abort();
+            Assert.Equal(1, g_servidor.ProgramLogin(new object[] { "ana", "secreto" }, out pDataOUT, out pStError));
+            Assert.NotEmpty(pStError);
         }
 
         [Fact]

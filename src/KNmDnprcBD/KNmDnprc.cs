@@ -261,13 +261,13 @@ namespace KNmDnprcBD
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex)
             {
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -8,7 +8,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string valueA, string valueB)
         {
-            NetTcpBinding pBinding = new NetTcpBinding(SecurityMode.None);
+            NetTcpBinding pBinding = new NetTcpBinding(SecurityMode.Transport);
             EndpointAddress pAddress = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
             g_channel = new ChannelFactory<T>(pBinding, pAddress).CreateChannel();
         }

@@ -30,7 +30,7 @@ namespace AppServer
         public static ServiceHost AbrirServidor(string valueA, string valueB)
         {
             ServiceHost host = new ServiceHost(typeof(KNmDnprcWCF));
-            host.AddServiceEndpoint(typeof(IKNmDnprcWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + "/" + valueB);
+            host.AddServiceEndpoint(typeof(IKNmDnprcWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
             host.Open();
             return host;
         }

@@ -7,7 +7,7 @@ namespace KNmDnprcBD
     [GuidAttribute("B362199A-9A03-4173-B74E-D123F64C810C")]
     public interface IAppServerBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string direccion, string servicio);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

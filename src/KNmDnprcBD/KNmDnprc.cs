@@ -16,8 +16,8 @@ namespace KNmDnprcBD
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_direccion;
+        private string g_servicio;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KNmDnprc()
@@ -26,17 +26,17 @@ namespace KNmDnprcBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_direccion, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string direccion, string servicio)
         {
-            g_valueA = valueA; g_valueB = valueB;
-            com = new ServiceWrapper<IKNmDnprcWCF>(valueA, valueB).Channel;
+            g_direccion = direccion; g_servicio = servicio;
+            com = new ServiceWrapper<IKNmDnprcWCF>(direccion, servicio).Channel;
         }
 
         #region ( IAppServer )

@@ -6,10 +6,10 @@ namespace KactusDiscovery
     {
         private T g_channel;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string direccion, string servicio)
         {
             NetTcpBinding pBinding = new NetTcpBinding(SecurityMode.Transport);
-            EndpointAddress pAddress = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress pAddress = new EndpointAddress("net.tcp://" + direccion + "/" + servicio);
             g_channel = new ChannelFactory<T>(pBinding, pAddress).CreateChannel();
         }
 

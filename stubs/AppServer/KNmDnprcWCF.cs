@@ -27,10 +27,10 @@ namespace AppServer
             Thread.Sleep(Timeout.Infinite);
         }
 
-        public static ServiceHost AbrirServidor(string valueA, string valueB)
+        public static ServiceHost AbrirServidor(string direccion, string servicio)
         {
             ServiceHost host = new ServiceHost(typeof(KNmDnprcWCF));
-            host.AddServiceEndpoint(typeof(IKNmDnprcWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + valueA + "/" + valueB);
+            host.AddServiceEndpoint(typeof(IKNmDnprcWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://" + direccion + "/" + servicio);
             host.Open();
             return host;
         }

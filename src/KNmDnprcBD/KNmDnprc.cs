@@ -18,7 +18,7 @@ namespace KNmDnprcBD
         private string g_Txterror;
         private string g_direccion;
         private string g_servicio;
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string g_MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KNmDnprc()
         {
@@ -132,7 +132,7 @@ namespace KNmDnprcBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -157,7 +157,7 @@ namespace KNmDnprcBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -182,7 +182,7 @@ namespace KNmDnprcBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -207,7 +207,7 @@ namespace KNmDnprcBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -230,7 +230,7 @@ namespace KNmDnprcBD
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -293,11 +293,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -317,11 +317,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -341,11 +341,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -368,11 +368,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -394,11 +394,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -419,11 +419,11 @@ namespace KNmDnprcBD
             }
             catch (System.ServiceModel.CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (System.TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + g_MensajeInactividad);
             }
             catch (Exception ex)
             {

@@ -78,13 +78,13 @@ namespace KNmDnprcBD
         {
             if (CommandText == null) CommandText = "";
             if (Params is DBNull) Params = "";
-            object[] p2;
-            if (Params is object[] && !(Params is DBNull)) p2 = (object[])Params;
-            else { p2 = new object[1]; p2[0] = Params; }
+            object[] p_params;
+            if (Params is object[]) p_params = (object[])Params;
+            else { p_params = new object[1]; p_params[0] = Params; }
 
             try
             {
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p_params, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -95,14 +95,14 @@ namespace KNmDnprcBD
             catch (System.ServiceModel.CommunicationException ex)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p_params, ref OwnerData);
                 Params = "";
                 return result;
             }
             catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p2, ref OwnerData);
+                object result = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref p_params, ref OwnerData);
                 Params = "";
                 return result;
             }
@@ -357,9 +357,8 @@ namespace KNmDnprcBD
         {
             try
             {
-                object[] p1 = (object[])pArrPrograma;
                 object[] p_out;
-                com.BuscarPathProgramaArreglo(p1, pStParams, pStTipUsua, pStCodUsua, out p_out);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out p_out);
                 pDataOUT = p_out;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -384,9 +383,7 @@ namespace KNmDnprcBD
         {
             try
             {
-                object[] p1 = (object[])pDataIN;
-                int result = com.GenerarRMT(p1);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -410,8 +407,7 @@ namespace KNmDnprcBD
         {
             try
             {
-                object[] p1 = (object[])pDataIN;
-                com.AsignaEmpresa(p1);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
